@@ -46,9 +46,9 @@ public class DataMgr : MonoSingleton<DataMgr>
     // 更新服务端的版本信息
     public UpdateConfig updateInfo;
 
-    public QingkongAdConfig qingkongAdInfo;
+    public CymelinAdConfig cymelinAdInfo;
     //打开青空页面的每日限制
-    public QingkongLimitConfig qingkongLimitInfo;
+    public CymelinLimitConfig cymelinLimitInfo;
 
 
 	public bool touchGuideMaskArea;
@@ -73,7 +73,7 @@ public class DataMgr : MonoSingleton<DataMgr>
         txConfig = new List<int>();
         hornConfig = new HornConfig();
         redPocketCountConfig = new RedPocketCountConfig();
-        qingkongLimitInfo = new QingkongLimitConfig();
+        cymelinLimitInfo = new CymelinLimitConfig();
     }
 
     public int GetPropCountWithType(BoostType t)

@@ -5,7 +5,7 @@ public class NoviceRedpocket : BasePanel
     /// <summary>
     /// Loads the ad for index (1, 3) as the envelope opens.
     /// </summary>
-    public virtual void OnEnter(System.Action f1 = null)
+    public override void OnEnter(System.Action f1 = null)
     {
         base.OnEnter(null);
         //显示新手红包广告

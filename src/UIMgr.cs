@@ -226,7 +226,7 @@ public class UIMgr : MonoSingleton<UIMgr>
             {
 				GameObject instPanel; 
 				//把Qingkong的广告UI放在最上层，防止广告播放时,操作游戏区域
-				if (panelType.Contains("QingkongAd"))
+				if (panelType.Contains("CymelinAd"))
 				{
 					instPanel = Instantiate(tmPrefab, canvasTransformTop);
 				} else {

@@ -1,0 +1,6 @@
+public class ConfRespConfig
+{
+    public int id;
+    public string conf_key;
+    public string conf_value;
+}

@@ -1,0 +1,5 @@
+public class CymelinAdRespConfig
+{
+    public int err_code;
+    public CymelinAdConfig ad;
+}

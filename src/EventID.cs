@@ -1,0 +1,5 @@
+public enum EventID
+{
+    EVENT_CHANG_USER_INFO,
+    EVENT_CHANG_DIFF_COIN,
+}
