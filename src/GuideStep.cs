@@ -5,5 +5,5 @@ using UnityEngine;
 /// </summary>
 public class GuideStep : MonoBehaviour
 {
-    public bool nextStep = true;
+    public bool nextStep;
 }

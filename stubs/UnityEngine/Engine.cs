@@ -13,8 +13,18 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
+        string objectName;
 
-        public string name { get; set; }
+        /// <summary>A component's name is its object's.</summary>
+        public string name
+        {
+            get => this is Component c ? c.gameObject.name : objectName;
+            set
+            {
+                if (this is Component c) c.gameObject.name = value;
+                else objectName = value;
+            }
+        }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -92,6 +102,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -284,8 +295,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end - Time.deltaTime / 2) Frame();
+            for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--) Frame();
             Settle();
         }
 
@@ -316,7 +326,7 @@ namespace UnityEngine
                 }
             foreach (MonoBehaviour mb in Live().ToList())
                 if (mb.on && mb.started) Call(mb, "Update");
-            foreach (var inv in invokes.Where(i => i.at <= Time.time).ToList())
+            foreach (var inv in invokes.Where(i => i.at <= Time.time + 0.001f).ToList())
             {
                 invokes.Remove(inv);
                 if (inv.mb) Call(inv.mb, inv.method);
@@ -415,7 +425,7 @@ namespace UnityEngine
         static bool Ready(Coroutine r)
         {
             if (r.frame >= frameCount) return false;
-            if (r.wait is WaitForSeconds) return Time.time >= r.until;
+            if (r.wait is WaitForSeconds) return Time.time + 0.001f >= r.until;
             if (r.wait is AsyncOperation op) return op.isDone;
             if (r.wait is WWW www) return www.isDone;
             return true;
