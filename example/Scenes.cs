@@ -91,6 +91,8 @@ public static class Scenes
             {
                 steps[i] = Obj("Lv" + level + "Step" + i, guide.transform, typeof(GuideStep));
                 steps[i].GetComponent<GuideStep>().nextStep = true;
+                steps[i].SetActive(false);
+                Obj("tip", steps[i].transform, typeof(Text)).GetComponent<Text>().text = "Lv" + level + " 第" + (i + 1) + "步";
                 rects[i] = Obj("Lv" + level + "Rect" + i, guide.transform, typeof(GuideConfig)).GetComponent<GuideConfig>();
                 rects[i].MaskRect.sizeDelta = new Vector2(200, 200);
                 rects[i].transform.position = new Vector3(540, 960);

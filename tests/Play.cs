@@ -31,7 +31,7 @@ public static class Play
 
     public static GameServer.User User => Server.users[DataMgr.Instance.userinfo.openid];
 
-    public static int Logged(string text) => Debug.lines.Count(l => l != null && l.Contains(text));
+    public static int Logged(string start) => Debug.lines.Count(l => l != null && l.StartsWith(start));
 
     public static GameObject Obj(string name) => Engine.objects.First(o => o.name == name || o.name == name + "(Clone)");
 
