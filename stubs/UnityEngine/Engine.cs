@@ -250,7 +250,7 @@ namespace UnityEngine
             try { build(); }
             finally { building--; }
             if (building == 0)
-                foreach (GameObject g in objects.ToList()) Sync(g);
+                foreach (GameObject g in objects.Where(o => o.transform.parent == null).ToList()) Sync(g);
         }
 
         /// <summary>Turns a built object into a prefab: it leaves the scene and runs no script.</summary>
