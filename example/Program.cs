@@ -16,6 +16,11 @@ public static class Program
     public static void Main(string[] args)
     {
         Console.OutputEncoding = Encoding.UTF8;
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("usage: ./play.sh OPENID [NICKNAME [HEAD_IMAGE_URL]]");
+            Environment.Exit(2);
+        }
         Scenes.Start(args[0], args.Length > 1 ? args[1] : args[0], args.Length > 2 ? args[2] : "");
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -74,7 +79,7 @@ public static class Program
     public static string Show()
     {
         var sb = new StringBuilder();
-        var stack = (Stack<BasePanel>)typeof(UIMgr).GetField("panelStack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UIMgr.Instance);
+        var stack = UIMgr.Instance == null ? null : (Stack<BasePanel>)typeof(UIMgr).GetField("panelStack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UIMgr.Instance);
         sb.AppendLine("panels: " + string.Join(", ", stack?.Select(p => p.name) ?? new string[0]));
         foreach (GameObject g in Engine.objects.Where(o => o.activeInHierarchy))
             foreach (Text t in g.GetComponents<Text>())

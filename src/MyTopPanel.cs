@@ -82,14 +82,14 @@ public class MyTopPanel : MonoBehaviour, EventObserver {
         // seconds after it, 80 remain.
         box_cdTime = 180 - (t - MonoSingleton<DataMgr>.Instance.userinfo.red_pocket_time);
         // Shown as mm:ss, so 80 seconds reads "01:20".
-        box_TimeVal.text = Mathf.Floor(box_cdTime / 60).ToString("00") + ":" + (box_cdTime % 60).ToString("00");
+        box_TimeVal.text = Mathf.Floor(box_cdTime / 60).ToString("00") + ":" + Mathf.Floor(box_cdTime % 60).ToString("00");
 	}
 
 	void Update()
 	{
 		if (box_cdTime > 0) {
 			box_cdTime -= Time.deltaTime;
-			box_TimeVal.text = Mathf.Floor (box_cdTime / 60).ToString ("00") + ":" + (box_cdTime % 60).ToString ("00");
+			box_TimeVal.text = Mathf.Floor (box_cdTime / 60).ToString ("00") + ":" + Mathf.Floor (box_cdTime % 60).ToString ("00");
             // Near zero the state is re-read, so the chest switches to its claimable or used-up
             // view without waiting for an event.
             if (box_cdTime <= 0.1f)
@@ -115,7 +115,7 @@ public class MyTopPanel : MonoBehaviour, EventObserver {
         // withdraw button and chest are hidden.
         if (MonoSingleton<DataMgr>.Instance.TxSign == "1")
         {
-            cashVal.text = "<b>" + (MonoSingleton<DataMgr>.Instance.userinfo.coin * 100).ToString() + "</b>";
+            cashVal.text = "<b>" + (MonoSingleton<DataMgr>.Instance.userinfo.coin * 100).ToString("G15") + "</b>";
             btn_tx.SetActive(false);
             img_coin.SetActive(true);
 

@@ -163,7 +163,7 @@ public class PanelTests
         int coin = DataMgr.Instance.timeRedPocketCoin;
         Assert.Contains("panels: CongratulationDrop(Clone)\n", Play.Show());
         Assert.Contains("cashVal: " + (coin / 10000f).ToString("f2") + "\n", Play.Show());
-        Assert.Matches("box_TimeVal: 0(3:00|2:[56][0-9])", Play.Show());
+        Assert.Matches("box_TimeVal: 0(3:00|2:5[0-9])", Play.Show());
 
         Play.Cmd("CongratulationDrop Receive");
         Assert.Equal(1, Play.User.time_red_pocket_limit);
@@ -179,6 +179,7 @@ public class PanelTests
         try
         {
             txSign["conf_value"] = "1";
+            Play.User.coin = 0.4527;
             Play.Cmd("NetWorkMgr getConfigData 10", "NetWorkMgr userDetail");
         }
         finally
@@ -186,7 +187,7 @@ public class PanelTests
             txSign["conf_value"] = "0";
         }
         string shown = Play.Show();
-        Assert.Contains("cashVal: <b>" + DataMgr.Instance.userinfo.coin * 100 + "</b>", shown);
+        Assert.Contains("cashVal: <b>45.27</b>", shown);
         Assert.DoesNotContain("label:", shown);
         Assert.False(Script<MyTopPanel>("MyTopPanel").btn_tx.activeSelf);
         Assert.Equal(0, Engine.ExceptionCount);

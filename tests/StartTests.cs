@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using UnityEngine;
 using Xunit;
 
@@ -56,5 +58,30 @@ public class StartTests
         Play.Cmd("UIMgr PushPanel GameLosePanel", "GameLosePanel RestartGame", "wait 2");
         Assert.Equal(3, Play.Logged("LoadScene RaccoonRescue/Scenes/game"));
         Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void ExampleHostWithoutAPlayerStaysOnTheLoadingSceneOrPrintsItsUsage()
+    {
+        var empty = Example("show\n", "");
+        Assert.Equal(0, empty.code);
+        Assert.Contains("panels: \n", empty.output);
+        Assert.Contains("script exceptions: 0", empty.output);
+        var none = Example("");
+        Assert.Equal(2, none.code);
+        Assert.Contains("usage: ./play.sh OPENID", none.output);
+    }
+
+    static (int code, string output) Example(string input, params string[] args)
+    {
+        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        start.ArgumentList.Add(System.IO.Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        foreach (string a in args) start.ArgumentList.Add(a);
+        using Process p = Process.Start(start);
+        p.StandardInput.Write(input);
+        p.StandardInput.Close();
+        string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+        p.WaitForExit();
+        return (p.ExitCode, output.Replace("\r\n", "\n"));
     }
 }
