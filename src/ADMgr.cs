@@ -232,7 +232,7 @@ public class ADMgr : MonoSingleton<ADMgr>
     /// <summary>
     /// Shows the ad at the current channel index. Each failure callback moves the index up by one
     /// and calls Show again, so channels are tried in list order until one succeeds or the list
-    /// runs out. At the end of the list it returns without calling failCB.
+    /// runs out. At the end of the list it calls failCB.
     /// </summary>
     public void Show(int adType, Action successCB = null, Action failCB = null)
     {
@@ -248,6 +248,10 @@ public class ADMgr : MonoSingleton<ADMgr>
         // here.
         if (channel_idx >= cfg.channel_detail.Count)
         {
+            if (failCB != null)
+            {
+                failCB();
+            }
             return;
         }
         ChannelDetailConfig cdc = cfg.channel_detail[channel_idx];

@@ -13,6 +13,7 @@ public class GetHpPanel : BasePanel
     void OnEnable()
     {
         GetComponent<Animation>().Play();
+        refreshUserDetail = false;
         MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(3, (int)ADType.TT_VIDEO));
     }
 
@@ -32,7 +33,7 @@ public class GetHpPanel : BasePanel
             else
             {
                 // The flag keeps the pop and user refresh from repeating every frame once the
-                // window has passed.
+                // window has passed, until the panel is shown again.
                 if (!refreshUserDetail)
                 {
                     MonoSingleton<UIMgr>.Instance.PopPanel();

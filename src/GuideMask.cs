@@ -209,8 +209,14 @@ public class GuideMask : MonoBehaviour, ICanvasRaycastFilter //将可见区域�
 
     public IEnumerator _NextStep()
     {
-        // The step advances 0.2 seconds after the press.
+        // The step advances 0.2 seconds after the press; a second press in that time advances
+        // nothing more.
+        int pressedIndex = m_GuideIndex;
         yield return new WaitForSeconds(.2f);
+        if (pressedIndex != m_GuideIndex)
+        {
+            yield break;
+        }
         curStepPanels[m_GuideIndex].SetActive(false);
         m_GuideIndex++;
         // 引导完成时取消当前面板

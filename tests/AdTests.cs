@@ -32,13 +32,13 @@ public class AdTests
         Play.Cmd("GDTAdMgr onADClick");
         Assert.Equal(gdtClicks + 1, Reports("gdt_rv_3a/2") + Reports("gdt_rv_3b/2"));
 
-        // Every channel spent: no reward, no fail callback, the panel stays.
+        // Every channel spent: no reward, the fail callback loads the video again, the panel stays.
         DataMgr.Instance.SetQkAdExposeCount(5);
         Play.Cmd("UIMgr PushPanel GetEnergyPanel");
         int loads = Play.Logged("ADMgr Load 3--->2");
         Play.Cmd("GetEnergyPanel RestoreHP");
         Assert.Equal(1, Play.Logged("action---->3"));
-        Assert.Equal(loads, Play.Logged("ADMgr Load 3--->2"));
+        Assert.Equal(loads + 1, Play.Logged("ADMgr Load 3--->2"));
         Assert.Contains("panels: GetEnergyPanel(Clone)\n", Play.Show());
         Assert.Equal(0, Engine.ExceptionCount);
     }

@@ -54,6 +54,13 @@ public class PanelTests
         Assert.Equal(5, DataMgr.Instance.userinfo.hp);
         Assert.Equal(2, Play.Logged("apiName---->game.adnetwork.example/V25/user/detail"));
 
+        // The cached panel, shown again after a second window has passed, pops and refreshes again.
+        Play.User.hp = DataMgr.Instance.userinfo.hp = 0;
+        Play.NextSecond();
+        Play.Cmd("UIMgr PushPanel GetHpPanel", "wait 0.5");
+        Assert.Contains("panels: \n", Play.Show());
+        Assert.Equal(3, Play.Logged("apiName---->game.adnetwork.example/V25/user/detail"));
+
         Play.Cmd("UIMgr PushPanel GetEnergyPanel");
         Assert.Contains("txtEnergy: 5", Play.Show());
         Play.Cmd("GetEnergyPanel ClosePanel");
@@ -269,7 +276,7 @@ public class PanelTests
         Assert.Contains("tip: Lv1 第1步", Play.Show());
         Play.Cmd("tap 100 100", "wait 0.3");
         Hole(540, 700, 0.03f);
-        Play.Cmd("tap 540 700", "wait 0.1");
+        Play.Cmd("tap 540 700", "tap 540 700", "wait 0.1");
         Hole(540, 700, 0.03f);
         Play.Cmd("wait 0.15");
         Hole(540, 1500, 0.085f);
