@@ -64,8 +64,8 @@ public class GDTAdMgr : MonoSingleton<GDTAdMgr>
     }
 
     /// <summary>
-    /// onReward and onVideoComplete both report a view; the success callback is cleared after it
-    /// runs, so it runs at most once, but the view report can be sent twice.
+    /// onReward and onVideoComplete both run the success callback and report the view; the callback
+    /// is cleared after it runs, so both run at most once per show.
     /// </summary>
     public void onReward()
     {
@@ -74,8 +74,8 @@ public class GDTAdMgr : MonoSingleton<GDTAdMgr>
         {
             successCallback();
             successCallback = null;
+            NetWorkMgr.Instance.userBehaviorReport(_adId, Constants.AD_BEHAVIOR_SHOW, null);
         }
-        NetWorkMgr.Instance.userBehaviorReport(_adId, Constants.AD_BEHAVIOR_SHOW, null);
     }
 
     public void onADClick()
@@ -91,8 +91,8 @@ public class GDTAdMgr : MonoSingleton<GDTAdMgr>
         {
             successCallback();
             successCallback = null;
+            NetWorkMgr.Instance.userBehaviorReport(_adId, Constants.AD_BEHAVIOR_SHOW, null);
         }
-        NetWorkMgr.Instance.userBehaviorReport(_adId, Constants.AD_BEHAVIOR_SHOW, null);
     }
 
     public void onADClose()

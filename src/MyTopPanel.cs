@@ -164,7 +164,7 @@ public class MyTopPanel : MonoBehaviour, EventObserver {
 
     IEnumerator SetAvatarImage(string url)
     {
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
         yield return www;
         // On a download error the avatar keeps its current sprite.
         if (string.IsNullOrEmpty(www.error))

@@ -129,7 +129,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
             UnityEngine.Debug.Log(data + "   "+ (data == "").ToString());
             if (data != "\"\"" && data != "[]" && data != "{}")
             {
-                ConfRespConfig confRespConfig = JsonMapper.ToObject<ConfRespConfig>(data);
+                ConfRespConfig confRespConfig = JsonMapper.ToObject<ConfRespConfig>(data) ?? new ConfRespConfig();
                 if (confRespConfig.id == 8 && confRespConfig.conf_key == "today_red_pocket_up")
                 {
                     MonoSingleton<DataMgr>.Instance.redPocketCountConfig = JsonMapper.ToObject<RedPocketCountConfig>(confRespConfig.conf_value);
@@ -262,7 +262,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     public void sendtx(float amount,Action callback = null)
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("je", amount.ToString());
+        dictionary.Add("je", amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
         SendPost("/user/sendtx", dictionary, delegate (string data, string extra)
         {
             UserInfoConfig userInfoConfig = JsonMapper.ToObject<UserInfoConfig>(data);
@@ -354,7 +354,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         if(key != "")dictionary.Add("key", key.ToString());
         SendPost("/configure/find", dictionary, delegate (string data, string extra)
         {
-            ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data);
+            ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data) ?? new ConfRespConfig();
             if (userInfoConfig.conf_key == "invite_desc")MonoSingleton<DataMgr>.Instance.textconfig.invite_desc = userInfoConfig.conf_value;
             if (userInfoConfig.conf_key == "privacy_policy") MonoSingleton<DataMgr>.Instance.textconfig.privacy_policy = userInfoConfig.conf_value;
             else if (userInfoConfig.conf_key == "user_agreement") MonoSingleton<DataMgr>.Instance.textconfig.user_agreement = userInfoConfig.conf_value;
@@ -403,7 +403,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
             return;
         }
         SendGet("http://ad.adnetwork.example/ad/load?key=YOUR_AD_KEY&placement_id=" + adId + "&os_type=" + osType + "&device_id=" + MonoSingleton<DataMgr>.Instance.deviceId + 
-            "&device_model=" + MonoSingleton<DataMgr>.Instance.deviceMode + "&version=" + MonoSingleton<DataMgr>.Instance.versionCode, delegate (string data)
+            "&device_model=" + UnityWebRequest.EscapeURL(MonoSingleton<DataMgr>.Instance.deviceMode) + "&version=" + MonoSingleton<DataMgr>.Instance.versionCode, delegate (string data)
         {
              CymelinAdRespConfig configData= JsonMapper.ToObject<CymelinAdRespConfig>(data);
              if (configData != null)
@@ -560,7 +560,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
 
     private IEnumerator _SendGet(string url, Action<string> callback = null)
     {
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isHttpError || webRequest.isNetworkError)
         {
@@ -672,7 +672,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         
 
 
-        UnityWebRequest webRequest = UnityWebRequest.Post(SERVER_URL + apiName, wwwForm);
+        using UnityWebRequest webRequest = UnityWebRequest.Post(SERVER_URL + apiName, wwwForm);
         yield return webRequest.SendWebRequest();
         if (webRequest.isHttpError || webRequest.isNetworkError)
         {

@@ -56,7 +56,7 @@ namespace UnityEngine
     }
 
     /// <summary>A GET that a coroutine can wait for.</summary>
-    public class WWW : YieldInstruction
+    public class WWW : YieldInstruction, IDisposable
     {
         readonly WebOp op;
 
@@ -69,6 +69,8 @@ namespace UnityEngine
         public string error => op.error;
         public string text => op.text;
         public Texture2D texture => Texture2D.FromPng(op.bytes);
+
+        public void Dispose() => op.bytes = null;
     }
 }
 
@@ -86,7 +88,7 @@ namespace UnityEngine.Networking
         public override bool isDone => op.isDone;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly HttpMethod method;
         readonly string url;
@@ -109,6 +111,11 @@ namespace UnityEngine.Networking
         public bool isNetworkError => op.networkError;
         public string error => op.error;
         public DownloadHandler downloadHandler => new DownloadHandler { text = op.text };
+
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+
+        /// <summary>Drops the answer; the request can't be read after this.</summary>
+        public void Dispose() => op = null;
     }
 }
 
