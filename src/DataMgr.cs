@@ -212,7 +212,7 @@ public class DataMgr : MonoSingleton<DataMgr>
     /// </summary>
     public String date()
     {
-        return DateTime.Now.ToShortDateString().ToString();
+        return DateTime.Now.ToShortDateString();
     }
 
     // 获取 青空广告页面 的 广告请求展示次数

@@ -23,7 +23,7 @@ public class GetEnergyPanel : BasePanel
 
 	public void RestoreHP()
 	{
-        MonoSingleton<ADMgr>.Instance.Show((int)ADType.TT_VIDEO,
+        MonoSingleton<ADMgr>.Instance.Show(ADType.TT_VIDEO,
            delegate ()
            {
                MonoSingleton<NetWorkMgr>.Instance.saveHp(delegate ()

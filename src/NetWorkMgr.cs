@@ -122,7 +122,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         }
         if (key != "")
         {
-            dictionary.Add("key", key.ToString());
+            dictionary.Add("key", key);
         }
         SendPost("/configure/find", dictionary, delegate (string data, string extra)
         {
@@ -343,7 +343,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     public void userBehaviorReport(string adId, int type = 1, Action callback = null)
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("ad_id", adId.ToString());
+        dictionary.Add("ad_id", adId);
         dictionary.Add("type", type.ToString());
         SendPost("/user/userBehaviorReport", dictionary, null);
     }
@@ -351,7 +351,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     public void TextDesc(Action callback = null,string key = "")
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        if(key != "")dictionary.Add("key", key.ToString());
+        if(key != "")dictionary.Add("key", key);
         SendPost("/configure/find", dictionary, delegate (string data, string extra)
         {
             ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data) ?? new ConfRespConfig();
@@ -538,9 +538,8 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     //Md5加密
     public static string MD5Encrypt(string str)
     {
-        var encodeStr = str;
         var sb = "";
-        var hash = MD5.Create().ComputeHash(ASCIIEncoding.UTF8.GetBytes(encodeStr));
+        var hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(str));
         foreach (var t in hash)
             sb = sb + t.ToString("x2");
         return sb;
