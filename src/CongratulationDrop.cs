@@ -30,12 +30,12 @@ public class CongratulationDrop : BasePanel
             cashVal.text = (MonoSingleton<DataMgr>.Instance.dropRedPocketCoin / 10000f).ToString("f2");
             // Preloads video slot 7 for drop rewards and slot 6 for timed ones, so Receive can
             // show the ad at once.
-            MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(7, ADType.TT_VIDEO));
+            MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_DROP_RED_POCKET, ADType.TT_VIDEO));
         }
         else if (MonoSingleton<DataMgr>.Instance.timeRedPocketCoin != 0)
         {
             cashVal.text = (MonoSingleton<DataMgr>.Instance.timeRedPocketCoin / 10000f).ToString("f2");
-            MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(6, ADType.TT_VIDEO));
+            MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_TIME_RED_POCKET, ADType.TT_VIDEO));
         }
 
         leftCashVal.text = "当前余额：" + MonoSingleton<DataMgr>.Instance.userinfo.coin.ToString("f2") + "元";
@@ -84,7 +84,7 @@ public class CongratulationDrop : BasePanel
                 },
                  () =>
                 {
-                    MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(7, ADType.TT_VIDEO));
+                    MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_DROP_RED_POCKET, ADType.TT_VIDEO));
                 }
             );
         }
@@ -104,7 +104,7 @@ public class CongratulationDrop : BasePanel
                 },
                  () =>
                 {
-                    MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(6, ADType.TT_VIDEO));
+                    MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_TIME_RED_POCKET, ADType.TT_VIDEO));
                 }
             );
         }
@@ -112,7 +112,7 @@ public class CongratulationDrop : BasePanel
 
     public void ClosePanel(bool isReceive = false)
     {
-        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(4, ADType.TP_BANER));
+        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_LOSE, ADType.TP_BANER));
         // Both amounts are cleared on every close, including the callback path, so a later entry
         // shows only a freshly set amount.
         MonoSingleton<DataMgr>.Instance.timeRedPocketCoin = 0;

@@ -12,7 +12,7 @@ public class GetEnergyPanel : BasePanel
 		// OnEnable runs on every activation, so the animation and ad preload repeat each time the
 		// cached panel is shown.
 		GetComponent<Animation>().Play();
-		MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(3, 2));
+		MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_HP, ADType.TT_VIDEO));
 
 		txtEnergy.text = MonoSingleton<DataMgr>.Instance.userinfo.hp.ToString();
 	}
@@ -32,7 +32,7 @@ public class GetEnergyPanel : BasePanel
                    // the same slot and leaves the panel open.
                    MonoSingleton<UIMgr>.Instance.PopPanel();
                }, 3);
-           }, delegate () { MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(3, 2)); });
+           }, delegate () { MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_HP, ADType.TT_VIDEO)); });
 	}
 
 	public void ClosePanel()

@@ -14,7 +14,7 @@ public class GetHpPanel : BasePanel
     {
         GetComponent<Animation>().Play();
         refreshUserDetail = false;
-        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(3, ADType.TT_VIDEO));
+        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_HP, ADType.TT_VIDEO));
     }
 
     void Update()
@@ -57,7 +57,7 @@ public class GetHpPanel : BasePanel
                     // and 3 in GetEnergyPanel.
                     MonoSingleton<UIMgr>.Instance.PopPanel();
                 }, 2);
-            }, delegate () { MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(3, ADType.TT_VIDEO)); });
+            }, delegate () { MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_HP, ADType.TT_VIDEO)); });
     }
 
     public void ClosePanel()

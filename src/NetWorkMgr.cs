@@ -340,7 +340,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         });
     }
 
-    public void userBehaviorReport(string adId, int type = 1, Action callback = null)
+    public void userBehaviorReport(string adId, int type = Constants.AD_BEHAVIOR_SHOW, Action callback = null)
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         dictionary.Add("ad_id", adId);
@@ -636,8 +636,8 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         string openid = "";
         Debug.Log("apiName---->"+ SERVER_URL + apiName);
         WWWForm wwwForm = new WWWForm();
-        wwwForm.AddField("gameMark","jjhb");
-        Debug.Log("gameMark---->" + "jjhb");
+        wwwForm.AddField("gameMark", Constants.GAME_MARK);
+        Debug.Log("gameMark---->" + Constants.GAME_MARK);
         if (MonoSingleton<DataMgr>.Instance != null &&
             MonoSingleton<DataMgr>.Instance.userinfo != null &&
             MonoSingleton<DataMgr>.Instance.userinfo.openid != null &&

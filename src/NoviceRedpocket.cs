@@ -3,13 +3,13 @@ using UnityEngine;
 public class NoviceRedpocket : BasePanel
 {
     /// <summary>
-    /// Loads the ad for index (1, 3) as the envelope opens.
+    /// Loads the feed ad for AD_INDEX_WIN as the envelope opens.
     /// </summary>
     public override void OnEnter(System.Action f1 = null)
     {
         base.OnEnter(null);
         //显示新手红包广告
-        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(1, 3));
+        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_WIN, ADType.TT_FEED));
     }
 
     public void OpenRedpocket()

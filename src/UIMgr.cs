@@ -45,7 +45,7 @@ public class UIMgr : MonoSingleton<UIMgr>
         // This is the first push, so this panel becomes the bottom of the stack.
         MonoSingleton<UIMgr>.Instance.PushPanel("BubbleEndExplosion");
         // 预加载广告
-        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(4, ADType.TP_BANER));
+        MonoSingleton<ADMgr>.Instance.Load(MonoSingleton<DataMgr>.Instance.GetAdIdByAdIndex(Constants.AD_INDEX_LOSE, ADType.TP_BANER));
 
     }
 
