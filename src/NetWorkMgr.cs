@@ -102,10 +102,10 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     {
         SendPost("/user/gettxdw", null, delegate (string data, string extra)
         {
-            List<int> userInfoConfig = JsonMapper.ToObject<List<int>>(data);
-            if (userInfoConfig != null)
+            List<int> txConfig = JsonMapper.ToObject<List<int>>(data);
+            if (txConfig != null)
             {
-                MonoSingleton<DataMgr>.Instance.txConfig = userInfoConfig;
+                MonoSingleton<DataMgr>.Instance.txConfig = txConfig;
                 if (callback != null)
                 {
                     callback();
@@ -245,13 +245,13 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         dictionary.Add("id", id.ToString());
         SendPost("/configure/find", dictionary, delegate (string data, string extra)
         {
-            ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data);
-            if (userInfoConfig != null)
+            ConfRespConfig confRespConfig = JsonMapper.ToObject<ConfRespConfig>(data);
+            if (confRespConfig != null)
             {
-                if (id == 1) MonoSingleton<DataMgr>.Instance.textconfig.privacy_policy = userInfoConfig.conf_value;
-                else if(id == 2)MonoSingleton<DataMgr>.Instance.textconfig.user_agreement = userInfoConfig.conf_value;
-                else if (id == 3) MonoSingleton<DataMgr>.Instance.textconfig.help = userInfoConfig.conf_value;
-                else MonoSingleton<DataMgr>.Instance.textconfig.rank_desc = userInfoConfig.conf_value;
+                if (id == 1) MonoSingleton<DataMgr>.Instance.textconfig.privacy_policy = confRespConfig.conf_value;
+                else if(id == 2)MonoSingleton<DataMgr>.Instance.textconfig.user_agreement = confRespConfig.conf_value;
+                else if (id == 3) MonoSingleton<DataMgr>.Instance.textconfig.help = confRespConfig.conf_value;
+                else MonoSingleton<DataMgr>.Instance.textconfig.rank_desc = confRespConfig.conf_value;
                 if (callback != null)
                 {
                     callback();
@@ -284,10 +284,10 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         dictionary.Add("version_code", MonoSingleton<DataMgr>.Instance.versionCode.ToString());
         SendPost("/configure/gettx", dictionary, delegate (string data, string extra)
         {
-            ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data);
-            if (userInfoConfig != null)
+            ConfRespConfig confRespConfig = JsonMapper.ToObject<ConfRespConfig>(data);
+            if (confRespConfig != null)
             {
-                MonoSingleton<DataMgr>.Instance.TxSign = userInfoConfig.conf_value;
+                MonoSingleton<DataMgr>.Instance.TxSign = confRespConfig.conf_value;
                 if (callback != null)
                 {
                     callback();
@@ -301,8 +301,8 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         {
             if (data != "false" )
             {
-                List<OrderDetailConfig> userInfoConfig = JsonMapper.ToObject<List<OrderDetailConfig>>(data);
-                if(userInfoConfig != null) MonoSingleton<DataMgr>.Instance.orderDetails = userInfoConfig;
+                List<OrderDetailConfig> orderDetails = JsonMapper.ToObject<List<OrderDetailConfig>>(data);
+                if(orderDetails != null) MonoSingleton<DataMgr>.Instance.orderDetails = orderDetails;
                 else MonoSingleton<DataMgr>.Instance.orderDetails = new List<OrderDetailConfig>();
             }
             else { MonoSingleton<DataMgr>.Instance.orderDetails = new List<OrderDetailConfig>(); }
@@ -314,10 +314,10 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
     {
         SendPost("/order/getOrderList", null, delegate (string data, string extra)
         {
-            List<HornList> userInfoConfig = JsonMapper.ToObject<List<HornList>>(data);
-            if (userInfoConfig != null)
+            List<HornList> hornLists = JsonMapper.ToObject<List<HornList>>(data);
+            if (hornLists != null)
             {
-                MonoSingleton<DataMgr>.Instance.hornConfig.hornLists = userInfoConfig;
+                MonoSingleton<DataMgr>.Instance.hornConfig.hornLists = hornLists;
             }
             if (callback != null) callback();
         });
@@ -354,12 +354,12 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
         if(key != "")dictionary.Add("key", key);
         SendPost("/configure/find", dictionary, delegate (string data, string extra)
         {
-            ConfRespConfig userInfoConfig = JsonMapper.ToObject<ConfRespConfig>(data) ?? new ConfRespConfig();
-            if (userInfoConfig.conf_key == "invite_desc")MonoSingleton<DataMgr>.Instance.textconfig.invite_desc = userInfoConfig.conf_value;
-            if (userInfoConfig.conf_key == "privacy_policy") MonoSingleton<DataMgr>.Instance.textconfig.privacy_policy = userInfoConfig.conf_value;
-            else if (userInfoConfig.conf_key == "user_agreement") MonoSingleton<DataMgr>.Instance.textconfig.user_agreement = userInfoConfig.conf_value;
-            else if (userInfoConfig.conf_key == "help") MonoSingleton<DataMgr>.Instance.textconfig.help = userInfoConfig.conf_value;
-            else if (userInfoConfig.conf_key == "rank_desc") MonoSingleton<DataMgr>.Instance.textconfig.rank_desc = userInfoConfig.conf_value;
+            ConfRespConfig confRespConfig = JsonMapper.ToObject<ConfRespConfig>(data) ?? new ConfRespConfig();
+            if (confRespConfig.conf_key == "invite_desc")MonoSingleton<DataMgr>.Instance.textconfig.invite_desc = confRespConfig.conf_value;
+            if (confRespConfig.conf_key == "privacy_policy") MonoSingleton<DataMgr>.Instance.textconfig.privacy_policy = confRespConfig.conf_value;
+            else if (confRespConfig.conf_key == "user_agreement") MonoSingleton<DataMgr>.Instance.textconfig.user_agreement = confRespConfig.conf_value;
+            else if (confRespConfig.conf_key == "help") MonoSingleton<DataMgr>.Instance.textconfig.help = confRespConfig.conf_value;
+            else if (confRespConfig.conf_key == "rank_desc") MonoSingleton<DataMgr>.Instance.textconfig.rank_desc = confRespConfig.conf_value;
             
             if (callback != null)
             {
