@@ -21,7 +21,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
 
 	public void ServerLogin(string openid, string nickname, string headimgurl, string channel = "", string deviceId = "", string phoneModel = "", string isRoot = "", Action callback = null)
 	{
-        if (openid == null || openid == string.Empty || openid == "" || openid.Length == 0)
+        if (string.IsNullOrEmpty(openid))
         {
             return;
         }
@@ -49,7 +49,7 @@ public class NetWorkMgr : MonoSingleton<NetWorkMgr>
 
 	public void BindWeChat(string newOpenid, string nickname, string headimgurl, string channel = "", string deviceId = "", string phoneModel = "", string isRoot = "", Action callback = null)
 	{
-        if (newOpenid == null || newOpenid == string.Empty || newOpenid == "" || newOpenid.Length == 0)
+        if (string.IsNullOrEmpty(newOpenid))
         {
             return;
         }
